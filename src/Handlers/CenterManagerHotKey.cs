@@ -19,7 +19,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Collections.Concurrent;
 using Timer = System.Threading.Timer;
-using Sellavo;
+using WpfApp1.models.Enums;
 using static ProviderIPTV.Ottplayer;
 using System.Collections.ObjectModel;
 using WpfApp1.models;
@@ -993,7 +993,7 @@ namespace Handlers
                 // second).
                 SelectPlaylistTicks = DateTime.Now.Ticks + TimeSpan.FromSeconds(60).Ticks;
                 select_playlist.SetGroupLoad = true;
-                if (select_playlist.Type == PlaylistType.Ottplayer)
+                if (select_playlist.Type == PlaylistType.OttplayerTv)
                 {
                     Provider provider = GetProvider(select_playlist.ProviderId);
                     if (provider != null)

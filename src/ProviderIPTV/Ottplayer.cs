@@ -11,9 +11,10 @@ namespace ProviderIPTV
     public class Ottplayer
     {
         /// <summary>
-        /// Shared by all instances; every request is POSTed to this one URL.
+        /// Shared by all instances; every request is POSTed to this one URL, which the
+        /// OTTPLAYER_ENDPOINT environment variable replaces when it is set.
         /// </summary>
-        private static string endpoint = "https://api.ottplayer.tv:9000/api/v1.0/";
+        private static string endpoint = Environment.GetEnvironmentVariable("OTTPLAYER_ENDPOINT") ?? "https://api.ottplayer.tv:9000/api/v1.0/";
 
 
         public async Task<ResponseLogin> Login(string _login, string _password, string device = "")

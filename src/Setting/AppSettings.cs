@@ -3,6 +3,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using WpfApp1.models;
+using Enums = WpfApp1.models.Enums;
 
 namespace Setting 
 { 

@@ -23,6 +23,7 @@ using Handlers;
 using System.Windows.Controls;
 using System.Windows.Shapes;
 using System.Windows.Threading;
+using MediaPlayer = LibVLCSharp.Shared.MediaPlayer;
 
 
 namespace WpfApp1
@@ -178,7 +179,7 @@ namespace WpfApp1
 
       private void Button_Click(object sender, RoutedEventArgs e)
       {
-         Setting.Setting setting = new Setting.Setting();
+         Setting setting = new Setting();
          setting.ShowDialog();
          // Reloads providers after the modal settings dialog closes, because the playlists may
          // have changed there.

@@ -1,0 +1,4 @@
+namespace WpfApp1.models.Enums
+{
+    public enum SourceType { Ottplayer }
+}
