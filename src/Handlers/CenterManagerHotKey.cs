@@ -125,6 +125,10 @@ namespace Handlers
                     // still be running when the next key arrives.
                     LeftMenuActionKey(e);
                 }
+                else if (is_opened_down_menu && e.Key == Key.Escape)
+                {
+                    is_opened_down_menu = false;
+                }
             }
         }
         private bool IsMenuOpened()
@@ -304,6 +308,7 @@ namespace Handlers
                 await LoadGroups();
                 is_opened_group_list = false;
                 PreviewList(groupList, playlistList);
+                blockMouseClick.Width = playlistList.Width + groupList.Width;
             }
             else if (ActionMenu == 1) // playlist finded, group list open
             {
@@ -376,6 +381,7 @@ namespace Handlers
                     ((Channel)channelList.SelectedItem).IsPlay = IsPlay;
                     is_opened_channel_list = true;
                     ActiveList(channelList);
+                    blockMouseClick.Width = channelList.Width;
                 }
             }
         }
