@@ -101,6 +101,12 @@ namespace Handlers
         public async Task Command(KeyEventArgs e)
         {
             CorrectFocus();
+            // The down menu shows nothing yet, so any other key closes it and is then handled as
+            // if no menu were open.
+            if (e.Key != Key.Down)
+            {
+                is_opened_down_menu = false;
+            }
             if (!IsMenuOpened())
             {
                 if (e.Key == Key.Left)
@@ -124,10 +130,6 @@ namespace Handlers
                     // Not awaited, because LeftMenuActionKey is async void; a slow group load can
                     // still be running when the next key arrives.
                     LeftMenuActionKey(e);
-                }
-                else if (is_opened_down_menu && e.Key == Key.Escape)
-                {
-                    is_opened_down_menu = false;
                 }
             }
         }
@@ -271,16 +273,17 @@ namespace Handlers
         }
 
         /// <summary>
-        /// Chooses the starting list from the saved settings: no saved playlist or no saved group
-        /// and channel starts at playlists (0), a saved group only starts at groups (1), a full
+        /// Chooses the starting list from the saved settings: no saved or listed playlist, or no
+        /// saved group and channel, starts at playlists (0), a saved group only starts at groups (1), a full
         /// saved selection reopens the channel list at the saved channel (2).
         /// </summary>
         private async Task OpenLeftMenu()
         {
             int ActionMenu = -1;
             is_opened_left_menu = true;
-            // at first run playlist is empty
-            if (AppSettings.PlayPlaylist == null)
+            // at first run playlist is empty, and a saved playlist that is no longer listed (its
+            // provider removed or the playlist turned off) is started over the same way
+            if (AppSettings.PlayPlaylist == null || !playlistList.Items.Cast<Playlist>().Any(q => q.Id == AppSettings.PlayPlaylist))
             {
                 ActionMenu = 0;
             }
@@ -498,7 +501,9 @@ namespace Handlers
                 }
             }
             ch.IsPlay = true;
-            mediaPlayer.Play(new Media(libVLC, new Uri(ch.Url)));
+            // The player keeps its own reference to the media, so this one is released here.
+            using Media media = new Media(libVLC, new Uri(ch.Url));
+            mediaPlayer.Play(media);
             prev_channel_sel_index = ch_index;
             AppSettings.PlayChannel = ch_index;
             AppSettings.PlayGroup = gIndex;
@@ -989,9 +994,13 @@ namespace Handlers
             if (SelectPlaylistTicks < DateTime.Now.Ticks || lastSelectPlaylist != playlistList.SelectedIndex)
             {
 
-                // Assumes a playlist is selected; with SelectedItem null the cast gives null and
-                // the SetGroupLoad assignment below throws.
+                // With no playlist selected, for example an empty list at first run, there is
+                // nothing to load.
                 Playlist select_playlist = (Playlist)playlistList.SelectedItem;
+                if (select_playlist == null)
+                {
+                    return;
+                }
                 lastSelectPlaylist = playlistList.SelectedIndex;
 
                 // Marks the earliest time for the next reload of the same playlist, e.g. a load at
@@ -999,65 +1008,82 @@ namespace Handlers
                 // second).
                 SelectPlaylistTicks = DateTime.Now.Ticks + TimeSpan.FromSeconds(60).Ticks;
                 select_playlist.SetGroupLoad = true;
-                if (select_playlist.Type == PlaylistType.OttplayerTv)
+                try
                 {
-                    Provider provider = GetProvider(select_playlist.ProviderId);
-                    if (provider != null)
+                    if (select_playlist.Type == PlaylistType.OttplayerTv)
                     {
-                        Ottplayer ap = new Ottplayer();
-                        ResponseLogin _r_login = await ap.Login(provider.LoginDecrypt, provider.PasswordDecrypt, provider.DeviceIdDecrypt);
-                        Groups cgr = await ap.GetGroups(_r_login.Result);
+                        Provider provider = GetProvider(select_playlist.ProviderId);
+                        if (provider != null)
+                        {
+                            Ottplayer ap = new Ottplayer();
+                            ResponseLogin _r_login = await ap.Login(provider.LoginDecrypt, provider.PasswordDecrypt, provider.DeviceIdDecrypt);
+                            Groups cgr = await ap.GetGroups(_r_login.Result);
 
-                        Dictionary<long, string> groups_dic = new Dictionary<long, string>();
-                        foreach (GroupElement gr in cgr.Result)
-                        {
-                            // Dictionary.Add throws if the provider returns the same group id
-                            // twice.
-                            groups_dic.Add(gr.Id, gr.Title);
-                        }
-                        List<string> channel_ids = new List<string>();
-                        Channels chs = await ap.GetChannels(_r_login.Result, select_playlist.IdDecrypt);
-                        // Channels are bucketed by group title, so two group ids sharing one title
-                        // merge into a single Group entry.
-                        Dictionary<string, ObservableCollection<Channel>> ottplayer_channel = new Dictionary<string, ObservableCollection<Channel>>();
-                        foreach (ChannelElement ch in chs.Result)
-                        {
-                            // Each channel's Group_id must be one of the ids returned by
-                            // GetGroups, or the dictionary lookup throws KeyNotFoundException.
-                            string group_title = groups_dic[ch.Group_id];
-                            if (!ottplayer_channel.ContainsKey(group_title))
+                            Dictionary<long, string> groups_dic = new Dictionary<long, string>();
+                            foreach (GroupElement gr in cgr.Result)
                             {
-                                ottplayer_channel.Add(group_title, new ObservableCollection<Channel>());
+                                // Dictionary.Add throws if the provider returns the same group id
+                                // twice.
+                                groups_dic.Add(gr.Id, gr.Title);
                             }
-                            ottplayer_channel[group_title].Add(new Channel
+                            List<string> channel_ids = new List<string>();
+                            Channels chs = await ap.GetChannels(_r_login.Result, select_playlist.IdDecrypt);
+                            // Channels are bucketed by group title, so two group ids sharing one title
+                            // merge into a single Group entry.
+                            Dictionary<string, ObservableCollection<Channel>> ottplayer_channel = new Dictionary<string, ObservableCollection<Channel>>();
+                            foreach (ChannelElement ch in chs.Result)
                             {
-                                IsPlay = false,
-                                Name = ch.Name,
-                                Pic = ch.Pict,
-                                Url = ch.Href,
-                                Epg_id = ch.Epg_id,
-                            });
-                            // An Epg_id of 0 means the channel has no guide entry, so it is not
-                            // asked for and LoadEpg shows "---" for it.
-                            if (ch.Epg_id != 0)
-                            {
-                                channel_ids.Add(ch.Epg_id.ToString());
+                                // Each channel's Group_id must be one of the ids returned by
+                                // GetGroups, or the dictionary lookup throws KeyNotFoundException.
+                                string group_title = groups_dic[ch.Group_id];
+                                if (!ottplayer_channel.ContainsKey(group_title))
+                                {
+                                    ottplayer_channel.Add(group_title, new ObservableCollection<Channel>());
+                                }
+                                ottplayer_channel[group_title].Add(new Channel
+                                {
+                                    IsPlay = false,
+                                    Name = ch.Name,
+                                    Pic = ch.Pict,
+                                    Url = ch.Href,
+                                    Epg_id = ch.Epg_id,
+                                });
+                                // An Epg_id of 0 means the channel has no guide entry, so it is not
+                                // asked for and LoadEpg shows "---" for it.
+                                if (ch.Epg_id != 0)
+                                {
+                                    channel_ids.Add(ch.Epg_id.ToString());
+                                }
                             }
-                        }
-                        // The guide data is fetched once per group load and kept in OttplayerEPG;
-                        // LoadEpg later matches against it without any further request.
-                        OttplayerEPG = await ap.GetEpg(channel_ids, 1, 1);
-                        // GroupListData is cleared only after all remote calls return, so the old
-                        // groups stay visible while loading.
-                        GroupListData.Clear();
-                        foreach (KeyValuePair<string, ObservableCollection<Channel>> entry in ottplayer_channel)
-                        {
-                            GroupListData.Add(new Group() { Name = entry.Key, Channels = entry.Value, IsActive = false });
+                            // The guide data is fetched once per group load and kept in OttplayerEPG;
+                            // LoadEpg later matches against it without any further request.
+                            Ottplayer.Epg epg = await ap.GetEpg(channel_ids, 1, 1);
+                            // A load that another playlist's selection overtook while it awaited
+                            // leaves the lists to that playlist's own load.
+                            if (select_playlist == playlistList.SelectedItem)
+                            {
+                                OttplayerEPG = epg;
+                                // GroupListData is cleared only after all remote calls return, so the old
+                                // groups stay visible while loading.
+                                GroupListData.Clear();
+                                foreach (KeyValuePair<string, ObservableCollection<Channel>> entry in ottplayer_channel)
+                                {
+                                    GroupListData.Add(new Group() { Name = entry.Key, Channels = entry.Value, IsActive = false });
+                                }
+                            }
                         }
                     }
                 }
-                // Not reached if any call above throws, leaving SetGroupLoad true on that
-                // playlist.
+                catch (Exception)
+                {
+                    // A failed load (no answer, a refused login, a channel of an unknown group)
+                    // may be retried at once, and leaves no other playlist's groups on show.
+                    SelectPlaylistTicks = 0;
+                    if (select_playlist == playlistList.SelectedItem)
+                    {
+                        GroupListData.Clear();
+                    }
+                }
                 select_playlist.SetGroupLoad = false;
             }
         }

@@ -195,13 +195,13 @@ namespace ProviderIPTV
         private async Task<string> Send(object data)
         {
             var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.Accept.Clear();
             httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
 
             try
             {
-                var response = await httpClient.PostAsync(endpoint, content);
+                using var response = await httpClient.PostAsync(endpoint, content);
                 // A non-success status throws here and is caught below, the same as a transport
                 // failure.
                 response.EnsureSuccessStatusCode();

@@ -486,7 +486,7 @@ namespace WpfApp1
 
          if (File.Exists(demoFile))
          {
-            Media media = new Media(_libVLC, new Uri(demoFile));
+            using Media media = new Media(_libVLC, new Uri(demoFile));
             _mediaPlayer.Play(media);
          }
          else
@@ -504,10 +504,9 @@ namespace WpfApp1
          }
          else
          {
-            // Play resumes only when the player reports CanPause, so with CanPause false the
-            // button does nothing.
-            if (_mediaPlayer.CanPause)
-               _mediaPlayer.Play();
+            // Play resumes a paused stream or restarts a stopped one; with no media set it does
+            // nothing.
+            _mediaPlayer.Play();
          }
 
       }
@@ -610,6 +609,7 @@ namespace WpfApp1
       {
          try
          {
+            Dispose();
 
 
             if (DataContext is IDisposable disposableViewModel)

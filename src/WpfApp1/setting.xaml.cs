@@ -137,7 +137,7 @@ namespace WpfApp1
             ProviderIPTV.Ottplayer ottplayer = new ProviderIPTV.Ottplayer();
             Ottplayer.ResponseLogin response_login = await ottplayer.Login(LoginAddOttplayer.Text, PasswordAddOttplayer.Password, "");
 
-            if (response_login.Error == null)
+            if (response_login != null && response_login.Error == null)
             {
                 _session = response_login.Result;
                 ErrorAddOttplayer.Visibility = Visibility.Hidden;
@@ -172,6 +172,12 @@ namespace WpfApp1
             if (is_custom_device)
             {
                 Ottplayer.NewDevice new_device = await ottplayer.AddDevices(_session, CustomDeviceNameText.Text);
+                // A device the server did not create has no key to sign in with.
+                if (new_device?.Result == null)
+                {
+                    ErrorAddOttplayer.Visibility = Visibility.Visible;
+                    return;
+                }
                 selectDevice = new Ottplayer.DevicesElement();
                 selectDevice.Name = CustomDeviceNameText.Text;
                 selectDevice.Key = new_device.Result;
@@ -186,6 +192,12 @@ namespace WpfApp1
             // This login is tied to the chosen device, so the playlists returned belong to that
             // device and not to the account session from OttPlayerAddAuth.
             Ottplayer.ResponseLogin response_login = await ottplayer.Login(LoginAddOttplayer.Text, PasswordAddOttplayer.Password, selectDevice.Key);
+            // A refused or failed login shows the error and saves nothing.
+            if (response_login == null || response_login.Error != null)
+            {
+                ErrorAddOttplayer.Visibility = Visibility.Visible;
+                return;
+            }
             Ottplayer.ResponsePlaylists playlist_response = await ottplayer.GetPlaylists(response_login.Result);
             foreach (Ottplayer.PlaylistElement response in playlist_response.Result)
             {
@@ -568,6 +580,11 @@ namespace WpfApp1
                     provider_setting.PasswordDecrypt,
                     provider_setting.DeviceIdDecrypt
                     );
+                    // A refused or failed login keeps the stored playlists and caches no token.
+                    if (response_login == null || response_login.Error != null)
+                    {
+                        return;
+                    }
                     token = response_login.Result;
                     provider_setting.DeviceTokenDecrypt = token;
                 }
