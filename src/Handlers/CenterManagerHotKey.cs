@@ -488,7 +488,6 @@ namespace Handlers
             int gIndex = groupList.SelectedIndex;
             // Throws if no playlist is selected, because the cast result is dereferenced.
             string playlistId = ((Playlist)playlistList.SelectedItem).Id;
-            bool is_console_write = false;
             foreach (Group gr in GroupListData)
             {
                 foreach (Channel c in gr.Channels)
@@ -496,7 +495,6 @@ namespace Handlers
                     if (c.IsPlay)
                     {
                         c.IsPlay = false;
-                        is_console_write = true;
                     }
                 }
             }
@@ -636,7 +634,7 @@ namespace Handlers
             // Stops at the last item; there is no wrap-around.
             if (listView.SelectedIndex + 1 < listView.Items.Count)
             {
-                listView.SelectedIndex += + 1;
+                listView.SelectedIndex += 1;
                 listView.ScrollIntoView(listView.SelectedItem);
                 ListViewItem item = listView.ItemContainerGenerator.ContainerFromIndex(listView.SelectedIndex) as ListViewItem;
                 if (item != null)
@@ -947,7 +945,7 @@ namespace Handlers
             }
             // The channel list is rebuilt when the group changed or the channel index differs, so
             // restored indexes point into the right group's channels.
-            if (((channelList.SelectedIndex != play_select["channel"]) | is_update_group))
+            if (channelList.SelectedIndex != play_select["channel"] || is_update_group)
             {
                 ChannelListData.Clear();
                 foreach (Channel i in ((Group)groupList.SelectedItem).Channels)
@@ -963,7 +961,7 @@ namespace Handlers
         void LoadChannel()
         {
             // With no group selected, the channel list is left as it was.
-            if ((Group)groupList.SelectedItem != null)
+            if (groupList.SelectedItem != null)
             {
                 // Cancels the guide pass for the previous group before ChannelListData is rebuilt,
                 // so a stale pass stops at its next token check.
@@ -1113,7 +1111,6 @@ namespace Handlers
         private async Task LoadEpg(CancellationToken token)
         {
             Console.WriteLine("Долгий метод начал работу...");
-            List<string> ids = new List<string>();
             try
             {
                 foreach (Channel ch in ChannelListData)
