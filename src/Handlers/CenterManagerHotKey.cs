@@ -1013,23 +1013,23 @@ namespace Handlers
                         Provider provider = GetProvider(select_playlist.ProviderId);
                         if (provider != null)
                         {
-                            Ottplayer ap = new Ottplayer();
-                            ResponseLogin _r_login = await ap.Login(provider.LoginDecrypt, provider.PasswordDecrypt, provider.DeviceIdDecrypt);
-                            Groups cgr = await ap.GetGroups(_r_login.Result);
+                            Ottplayer ottplayer = new Ottplayer();
+                            ResponseLogin response_login = await ottplayer.Login(provider.LoginDecrypt, provider.PasswordDecrypt, provider.DeviceIdDecrypt);
+                            Groups groups_response = await ottplayer.GetGroups(response_login.Result);
 
                             Dictionary<long, string> groups_dic = new Dictionary<long, string>();
-                            foreach (GroupElement gr in cgr.Result)
+                            foreach (GroupElement gr in groups_response.Result)
                             {
                                 // Dictionary.Add throws if the provider returns the same group id
                                 // twice.
                                 groups_dic.Add(gr.Id, gr.Title);
                             }
                             List<string> channel_ids = new List<string>();
-                            Channels chs = await ap.GetChannels(_r_login.Result, select_playlist.IdDecrypt);
+                            Channels channels_response = await ottplayer.GetChannels(response_login.Result, select_playlist.IdDecrypt);
                             // Channels are bucketed by group title, so two group ids sharing one title
                             // merge into a single Group entry.
                             Dictionary<string, ObservableCollection<Channel>> ottplayer_channel = new Dictionary<string, ObservableCollection<Channel>>();
-                            foreach (ChannelElement ch in chs.Result)
+                            foreach (ChannelElement ch in channels_response.Result)
                             {
                                 // Each channel's Group_id must be one of the ids returned by
                                 // GetGroups, or the dictionary lookup throws KeyNotFoundException.
@@ -1055,7 +1055,7 @@ namespace Handlers
                             }
                             // The guide data is fetched once per group load and kept in OttplayerEPG;
                             // LoadEpg later matches against it without any further request.
-                            Ottplayer.Epg epg = await ap.GetEpg(channel_ids, 1, 1);
+                            Ottplayer.Epg epg = await ottplayer.GetEpg(channel_ids, 1, 1);
                             // A load that another playlist's selection overtook while it awaited
                             // leaves the lists to that playlist's own load.
                             if (select_playlist == playlistList.SelectedItem)
